@@ -172,8 +172,9 @@ namespace Outbound_Link_Checker
             HashOfWebsitesReturned = new HashSet<string>();
             ResultCache = new List<ResultObjectForURL>();
             EndOfScrape = false;
-            // A fresh token source is needed because one that was cancelled by Stop stays
-            // cancelled.
+            // The previous run is cancelled so its stats task stops writing the labels, and a
+            // fresh token source is needed because a cancelled one stays cancelled.
+            tokenSource2.Cancel();
             tokenSource2 = new CancellationTokenSource();
             CancellationToken ct = tokenSource2.Token;
             activityLog.Clear();
@@ -361,8 +362,8 @@ namespace Outbound_Link_Checker
                             ResultObjectForURL.SourcePage = currentWebsite.SourcePage;
 
 
-                            // On a fresh result SpammyAnchor is never assigned in this branch, so
-                            // these tests see only the value ResultObjectForURL starts with.
+                            ResultObjectForURL.SpammyAnchor = FSO.CheckForSpammyAnchors(currentWebsite.AnchorTextList);
+
                             if (ResultObjectForURL.SpammyAnchor.Contains("Yes"))
                             {
                                 ResultObjectForURL.SpammyAnchorColour = "Red";
@@ -577,9 +578,9 @@ namespace Outbound_Link_Checker
                         var unixTimestamp = DateTime.UtcNow;
                         TimeSpan runTime = unixTimestamp - WhenStarted;
 
-                        // Only the Hours part is shown, so a run of 25 hours displays as 01;
-                        // single digits are zero-padded, for example 5 minutes becomes 05.
-                        string Hours = runTime.Hours.ToString();
+                        // The whole hours are shown, so a run of 25 hours displays as 25; single
+                        // digits are zero-padded, for example 5 minutes becomes 05.
+                        string Hours = ((int)runTime.TotalHours).ToString();
                         string Minutes = runTime.Minutes.ToString();
                         string Seconds = runTime.Seconds.ToString();
 
@@ -657,9 +658,8 @@ namespace Outbound_Link_Checker
             var saveFileDialog = new Microsoft.Win32.SaveFileDialog();
             saveFileDialog.FileName = "Results";
             saveFileDialog.DefaultExt = ".csv";
-            // The filter pattern "*csv" has no dot, so it also lists files whose names only end in
-            // csv. A failed write is silently ignored.
-            saveFileDialog.Filter = "Comma Separated Values (.csv)|*csv";
+            // A failed write is silently ignored.
+            saveFileDialog.Filter = "Comma Separated Values (.csv)|*.csv";
 
             if (saveFileDialog.ShowDialog() == true)
             {
@@ -698,7 +698,7 @@ namespace Outbound_Link_Checker
             var saveFileDialog = new Microsoft.Win32.SaveFileDialog();
             saveFileDialog.FileName = "Results";
             saveFileDialog.DefaultExt = ".csv";
-            saveFileDialog.Filter = "Comma Separated Values (.csv)|*csv";
+            saveFileDialog.Filter = "Comma Separated Values (.csv)|*.csv";
 
             if (saveFileDialog.ShowDialog() == true)
             {
@@ -712,7 +712,7 @@ namespace Outbound_Link_Checker
 
         private void CopyURL(object sender, RoutedEventArgs e)
         {
-            ResultObjectForURL SelectedCell = eventsDataGrid.SelectedItem as ResultObjectForURL;
+            ResultObjectForURL SelectedCell = eventsDataGrid.CurrentItem as ResultObjectForURL;
 
             if (SelectedCell != null)
             {
@@ -734,8 +734,8 @@ namespace Outbound_Link_Checker
 
         private void eventsDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Clearing every selection stops rows from staying highlighted, and it also leaves
-            // CopyURL without a selected item, so that method finds nothing to copy.
+            // Clearing every selection stops rows from staying highlighted; CopyURL takes the
+            // clicked row from CurrentItem, which this leaves set.
             eventsDataGrid.UnselectAllCells();
         }
 
