@@ -256,10 +256,12 @@ namespace Outbound_Link_Checker
                         break;
                     }
 
-                    // Locks on a string literal. Interned literals make every
-                    // lock("WebsiteCrawler") in the process share one monitor, so any other code
-                    // locking the same text takes part here.
+                    // Locks on string literals. Interned literals make every
+                    // lock("WebsiteCrawler") in the process share one monitor, so the crawler's
+                    // adds take part here, and lock("ListOfWebsiteToCheck") keeps these adds apart
+                    // from the checker's take and remove.
                     lock ("WebsiteCrawler")
+                    lock ("ListOfWebsiteToCheck")
                     {
                         foreach (WebsiteDetails site in WC.ListOfWebsites)
                         {
@@ -491,6 +493,13 @@ namespace Outbound_Link_Checker
                             ResultObjectForURL.URL = currentWebsite.URL;
                         }
 
+                        // A run stopped during the lookups above stores nothing, as Start may
+                        // already have handed its fields to a new run.
+                        if (ct.IsCancellationRequested)
+                        {
+                            break;
+                        }
+
                         // The counter is only incremented on this single checker thread, so IDs
                         // rise by one per result, including those served from the cache.
                         IdCounter++;
@@ -516,14 +525,21 @@ namespace Outbound_Link_Checker
                         // cache; cancelled results are never stored.
                         ResultCache.Add(ResultObjectForURL);
 
-                        ListOfWebsiteToCheck.Remove(currentWebsite);
+                        lock ("ListOfWebsiteToCheck")
+                        {
+                            ListOfWebsiteToCheck.Remove(currentWebsite);
+                        }
                     }
                 } while (EndOfScrape == false || ListOfWebsiteToCheck.Count != 0);
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    StartButton.IsEnabled = true;
-                    StopButton.IsEnabled = false;
+                    // A stopped run leaves the buttons to Stop and to any run started after it.
+                    if (!ct.IsCancellationRequested)
+                    {
+                        StartButton.IsEnabled = true;
+                        StopButton.IsEnabled = false;
+                    }
                 });
 
                 if (!ct.IsCancellationRequested)
@@ -658,7 +674,6 @@ namespace Outbound_Link_Checker
             var saveFileDialog = new Microsoft.Win32.SaveFileDialog();
             saveFileDialog.FileName = "Results";
             saveFileDialog.DefaultExt = ".csv";
-            // A failed write is silently ignored.
             saveFileDialog.Filter = "Comma Separated Values (.csv)|*.csv";
 
             if (saveFileDialog.ShowDialog() == true)
@@ -667,7 +682,12 @@ namespace Outbound_Link_Checker
                 {
                     File.WriteAllText(saveFileDialog.FileName, CompiledString);
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    List<string> Errors = new List<string>();
+                    Errors.Add("Can't save the export: " + ex.Message);
+                    ErrorMessageDisplayer EMD = new ErrorMessageDisplayer(this, Errors);
+                }
             }
         }
 
@@ -706,7 +726,12 @@ namespace Outbound_Link_Checker
                 {
                     File.WriteAllText(saveFileDialog.FileName, CompiledString);
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    List<string> Errors = new List<string>();
+                    Errors.Add("Can't save the export: " + ex.Message);
+                    ErrorMessageDisplayer EMD = new ErrorMessageDisplayer(this, Errors);
+                }
             }
         }
 
