@@ -30,7 +30,7 @@ namespace Outbound_Link_Checker
 
         public volatile int IdCounter = 0;
 
-        public CancellationTokenSource tokenSource2 = new CancellationTokenSource();
+        public CancellationTokenSource tokenSource = new CancellationTokenSource();
 
         public static bool LoadedMainWindow = false;
 
@@ -174,9 +174,9 @@ namespace Outbound_Link_Checker
             EndOfScrape = false;
             // The previous run is cancelled so its stats task stops writing the labels, and a
             // fresh token source is needed because a cancelled one stays cancelled.
-            tokenSource2.Cancel();
-            tokenSource2 = new CancellationTokenSource();
-            CancellationToken ct = tokenSource2.Token;
+            tokenSource.Cancel();
+            tokenSource = new CancellationTokenSource();
+            CancellationToken ct = tokenSource.Token;
             activityLog.Clear();
             int BadWebsites = 0;
             int WebsitesCheckedCounter = 0;
@@ -217,7 +217,7 @@ namespace Outbound_Link_Checker
             Task.Run(() =>
             {
                 WC.PopulateWithWebsites(ct);
-            }, tokenSource2.Token);
+            }, tokenSource.Token);
 
             // This task passes the internalURLs to the listOfWebsitesToCheckList
             Task.Run(() =>
@@ -276,13 +276,13 @@ namespace Outbound_Link_Checker
                 {
                     Logger.AddToActivityLog("Crawled all internal pages we can find.");
                 }
-            }, tokenSource2.Token);
+            }, tokenSource.Token);
 
 
             // This is the cool bit that does all the work
             Task.Run(() =>
             {
-                URLResultGenerator FSO = new URLResultGenerator();
+                URLResultGenerator ResultGenerator = new URLResultGenerator();
                 do
                 {
                     Thread.Sleep(1000);
@@ -340,7 +340,7 @@ namespace Outbound_Link_Checker
 
                             // Anchor text belongs to the linking page rather than the target, so
                             // it is re-checked even when the target comes from the cache.
-                            ResultObjectForURL.SpammyAnchor = FSO.CheckForSpammyAnchors(currentWebsite.AnchorTextList);
+                            ResultObjectForURL.SpammyAnchor = ResultGenerator.CheckForSpammyAnchors(currentWebsite.AnchorTextList);
 
                             if (ResultObjectForURL.SpammyAnchor.Contains("Yes"))
                             {
@@ -358,13 +358,13 @@ namespace Outbound_Link_Checker
                             Logger.AddToActivityLog("Checking " + currentWebsite.URL + "....");
 
                             // Download the HTML of the website and extract the data we need
-                            FSO.FetchHTML(currentWebsite.URL);
+                            ResultGenerator.FetchHTML(currentWebsite.URL);
 
                             // Populate the Source Page
                             ResultObjectForURL.SourcePage = currentWebsite.SourcePage;
 
 
-                            ResultObjectForURL.SpammyAnchor = FSO.CheckForSpammyAnchors(currentWebsite.AnchorTextList);
+                            ResultObjectForURL.SpammyAnchor = ResultGenerator.CheckForSpammyAnchors(currentWebsite.AnchorTextList);
 
                             if (ResultObjectForURL.SpammyAnchor.Contains("Yes"))
                             {
@@ -378,7 +378,7 @@ namespace Outbound_Link_Checker
                             }
 
                             // Get OBL Count
-                            int IntOBL = FSO.GetOBLCount(currentWebsite);
+                            int IntOBL = ResultGenerator.GetOBLCount(currentWebsite);
                             ResultObjectForURL.OBL = IntOBL.ToString();
 
                             // The threshold is inclusive: with OBLBadLevel at 50, a count of 50
@@ -398,7 +398,7 @@ namespace Outbound_Link_Checker
 
 
                             // Is foreign
-                            ResultObjectForURL.Foreign = FSO.Foreign();
+                            ResultObjectForURL.Foreign = ResultGenerator.Foreign();
 
                             if (Outbound_Link_Checker.Properties.Settings.Default.ForeignIsBad && ResultObjectForURL.Foreign == "Yes")
                             {
@@ -420,7 +420,7 @@ namespace Outbound_Link_Checker
                             }
 
                             // Is adult
-                            ResultObjectForURL.Adult = FSO.IsItAdult();
+                            ResultObjectForURL.Adult = ResultGenerator.IsItAdult();
 
                             if (Outbound_Link_Checker.Properties.Settings.Default.AdultIsBad && ResultObjectForURL.Adult == "Yes")
                             {
@@ -434,7 +434,7 @@ namespace Outbound_Link_Checker
                             }
 
                             // Is Dead
-                            ResultObjectForURL.LiveOrDead = FSO.IsItLiveOrDead(IPAddressOfWebsite);
+                            ResultObjectForURL.LiveOrDead = ResultGenerator.IsItLiveOrDead(IPAddressOfWebsite);
 
                             if (ResultObjectForURL.LiveOrDead == "Dead")
                             {
@@ -448,7 +448,7 @@ namespace Outbound_Link_Checker
                             }
 
                             // Is malware
-                            ResultObjectForURL.Malware = FSO.IsItMalware();
+                            ResultObjectForURL.Malware = ResultGenerator.IsItMalware();
 
                             if (ResultObjectForURL.Malware == "Yes")
                             {
@@ -464,7 +464,7 @@ namespace Outbound_Link_Checker
                             }
 
                             // Is cloaking
-                            ResultObjectForURL.Cloaking = FSO.IsItCloaking();
+                            ResultObjectForURL.Cloaking = ResultGenerator.IsItCloaking();
 
                             if (ResultObjectForURL.Cloaking == "Yes")
                             {
@@ -481,7 +481,7 @@ namespace Outbound_Link_Checker
                             // What's the page about?
                             PageNicheObject PNO = new PageNicheObject();
                             // The niche column is left unset when the lookup reports an error.
-                            PNO = FSO.GetNicheOfPage();
+                            PNO = ResultGenerator.GetNicheOfPage();
 
                             if (!PNO.WasThereaErrorChecking)
                             {
@@ -546,7 +546,7 @@ namespace Outbound_Link_Checker
                 {
                     Logger.AddToActivityLog("Checked all websites! COMPLETE.");
                 }
-            }, tokenSource2.Token);
+            }, tokenSource.Token);
 
 
             Task.Run(() =>
@@ -591,8 +591,8 @@ namespace Outbound_Link_Checker
 
 
                         // Runtime clock
-                        var unixTimestamp = DateTime.UtcNow;
-                        TimeSpan runTime = unixTimestamp - WhenStarted;
+                        var now = DateTime.UtcNow;
+                        TimeSpan runTime = now - WhenStarted;
 
                         // The whole hours are shown, so a run of 25 hours displays as 25; single
                         // digits are zero-padded, for example 5 minutes becomes 05.
@@ -619,7 +619,7 @@ namespace Outbound_Link_Checker
 
                     });
                 }
-            }, tokenSource2.Token);
+            }, tokenSource.Token);
         }
 
 
@@ -648,7 +648,7 @@ namespace Outbound_Link_Checker
 
             // Stop only cancels the token. The tasks notice it at their next poll, and any lookup
             // already running finishes first.
-            tokenSource2.Cancel();
+            tokenSource.Cancel();
         }
 
         private void button2_Click(object sender, RoutedEventArgs e)

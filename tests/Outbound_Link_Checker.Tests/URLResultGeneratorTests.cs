@@ -6,20 +6,20 @@ namespace Outbound_Link_Checker.Tests
     public class URLResultGeneratorTests
     {
         // One generator checks domain after domain, as MainWindow's checker task does.
-        private readonly URLResultGenerator FSO = new URLResultGenerator();
+        private readonly URLResultGenerator ResultGenerator = new URLResultGenerator();
 
         // The fresh checks in MainWindow's order: OBL, foreign, adult, live, malware, cloaking, niche.
         private string[] Check(string domain)
         {
             WebsiteDetails site = new WebsiteDetails { URL = domain };
-            FSO.FetchHTML(site.URL);
-            int OBL = FSO.GetOBLCount(site);
-            string foreign = FSO.Foreign();
-            string adult = FSO.IsItAdult();
-            string liveOrDead = FSO.IsItLiveOrDead("127.0.0.1");
-            string malware = FSO.IsItMalware();
-            string cloaking = FSO.IsItCloaking();
-            PageNicheObject PNO = FSO.GetNicheOfPage();
+            ResultGenerator.FetchHTML(site.URL);
+            int OBL = ResultGenerator.GetOBLCount(site);
+            string foreign = ResultGenerator.Foreign();
+            string adult = ResultGenerator.IsItAdult();
+            string liveOrDead = ResultGenerator.IsItLiveOrDead("127.0.0.1");
+            string malware = ResultGenerator.IsItMalware();
+            string cloaking = ResultGenerator.IsItCloaking();
+            PageNicheObject PNO = ResultGenerator.GetNicheOfPage();
             return new[] { OBL.ToString(), foreign, adult, liveOrDead, malware, cloaking, PNO.WasThereaErrorChecking ? "error" : PNO.PageNiche };
         }
 
@@ -45,8 +45,8 @@ namespace Outbound_Link_Checker.Tests
         [Fact]
         public void SpammyAnchorIsTheFirstHoldingASpammyWord()
         {
-            Assert.Equal("Yes (Best CASINO bonus)", FSO.CheckForSpammyAnchors(new List<string> { "Home", "Best CASINO bonus", "Cheap viagra" }));
-            Assert.Equal("No", FSO.CheckForSpammyAnchors(new List<string> { "Home", "Pokerface lyrics" }));
+            Assert.Equal("Yes (Best CASINO bonus)", ResultGenerator.CheckForSpammyAnchors(new List<string> { "Home", "Best CASINO bonus", "Cheap viagra" }));
+            Assert.Equal("No", ResultGenerator.CheckForSpammyAnchors(new List<string> { "Home", "Pokerface lyrics" }));
         }
     }
 }
