@@ -171,7 +171,6 @@ namespace Outbound_Link_Checker
             ListOfWebsiteToCheck = new List<WebsiteDetails>();
             HashOfWebsitesReturned = new HashSet<string>();
             ResultCache = new List<ResultObjectForURL>();
-            EndOfScrape = false;
             // The previous run is cancelled so its stats task stops writing the labels, and a
             // fresh token source is needed because a cancelled one stays cancelled.
             tokenSource.Cancel();
@@ -196,8 +195,7 @@ namespace Outbound_Link_Checker
             {
                 // Only the first resolved address is kept; it is later passed to IsItLiveOrDead. A
                 // name that does not resolve aborts the start and restores the buttons.
-                IPAddress ipAdress = Dns.GetHostAddresses(websiteTextBox.Text)[0];
-                IPAddressOfWebsite = ipAdress.ToString();
+                IPAddressOfWebsite = Dns.GetHostAddresses(websiteTextBox.Text)[0].ToString();
                 Logger.AddToActivityLog(websiteTextBox.Text + " seems like a valid domain....");
             }
             catch (Exception)
@@ -325,8 +323,7 @@ namespace Outbound_Link_Checker
                                 ResultObjectForURL = ROBJ.ShallowCopy();
 
                                 // Copy has copied the source page over rather than the original sourcepage so we need to update it here
-                                string SourcePage = currentWebsite.SourcePage;
-                                ResultObjectForURL.SourcePage = SourcePage;
+                                ResultObjectForURL.SourcePage = currentWebsite.SourcePage;
                                 DoWeHaveItAlready = true;
                             }
                         }
@@ -479,9 +476,8 @@ namespace Outbound_Link_Checker
 
 
                             // What's the page about?
-                            PageNicheObject PNO = new PageNicheObject();
                             // The niche column is left unset when the lookup reports an error.
-                            PNO = ResultGenerator.GetNicheOfPage();
+                            PageNicheObject PNO = ResultGenerator.GetNicheOfPage();
 
                             if (!PNO.WasThereaErrorChecking)
                             {
